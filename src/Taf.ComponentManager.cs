@@ -356,8 +356,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 								{
 									TacLaunchInfo tacInfo = new TacLaunchInfo();
 									tacInfo.AssemblyName = textReader.GetAttribute("assemblyName");
-									tacInfo.ControlType = textReader.ReadElementString("sysItem");
 									tacInfo.InitParam = textReader.GetAttribute("initParam");
+									tacInfo.ControlType = textReader.ReadElementString("sysItem");
 									infos.Add(tacInfo);
 								}
 							}
