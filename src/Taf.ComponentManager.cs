@@ -458,13 +458,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 					}
 					catch (System.Exception exp)
 					{
-						Dcl.ExceptionHelp.GenerateException("this", "ITafComponentManager.BuildTacContext", exp);
+						Dcl.ExceptionHelp.GenerateException(this, "ITafComponentManager.BuildTacContext", exp);
 					}
 				}
 			}
 			catch (System.Exception exp)
 			{
-				Dcl.ExceptionHelp.GenerateException("this", "ITafComponentManager.BuildTacContext", exp);
+				Dcl.ExceptionHelp.GenerateException(this, "ITafComponentManager.BuildTacContext", exp);
 			}
 			return tac;
 		}
