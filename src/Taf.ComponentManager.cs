@@ -11,7 +11,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 	using System.Xml;
 
 	/// <summary>
-	/// TacComponentManager include code to build target TAC for tac container.
+	/// TafComponentManager include code to build target TAC for tac container.
 	/// <p>
 	/// Implement the interface ITafComponentManager.
 	/// </p>
@@ -511,11 +511,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                                         foreach (Taf.TacControlPanelInfoAttribute attb in attsPanel)
                                         {
-                                            TacControlPanelInfo controInfo = new TacControlPanelInfo();
-                                            controInfo.AssemblyName = attb.AssemblyName;
-                                            controInfo.ControlType = attb.ControlType;
-                                            controInfo.ItemDescription = ((ITafComponentManager)this).ResourceManager.GetString(attb.Description);
-                                            controInfo.Comment = ((ITafComponentManager)this).ResourceManager.GetString(attb.Comment);
+                                            TacControlPanelInfo controlInfo = new TacControlPanelInfo();
+                                            controlInfo.AssemblyName = attb.AssemblyName;
+                                            controlInfo.ControlType = attb.ControlType;
+                                            controlInfo.ItemDescription = ((ITafComponentManager)this).ResourceManager.GetString(attb.Description);
+                                            controlInfo.Comment = ((ITafComponentManager)this).ResourceManager.GetString(attb.Comment);
                                             if (attb.ImagePath != string.Empty)
                                             {
                                                 // Only the file name after the last backslash and
@@ -537,26 +537,26 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                                                 }
 
-                                                controInfo.ItemImage = (Image)((ITafComponentManager)this).ResourceManager.GetObject(attb.ImagePath);
+                                                controlInfo.ItemImage = (Image)((ITafComponentManager)this).ResourceManager.GetObject(attb.ImagePath);
                                             }
-                                            controInfo.EnabledInSysFail = attb.EnabledInSysFail;
-                                            controInfo.ShowInCPListView = true;
+                                            controlInfo.EnabledInSysFail = attb.EnabledInSysFail;
+                                            controlInfo.ShowInCPListView = true;
 
                                             //search the ITafValidate
-                                            foreach (Type planeType in t.GetInterfaces())
+                                            foreach (Type interfaceType in t.GetInterfaces())
                                             {
                                                 // The interface is matched by its full name, not by
                                                 // type identity. An instance is then created, using
                                                 // a parameterless constructor, only to ask whether
                                                 // the entry appears in the list view. Entries that
                                                 // do not implement the interface are always shown.
-                                                if (planeType.FullName == "DRAVEVIO.Robotics.Taf.Base.ITafValidate")
+                                                if (interfaceType.FullName == "DRAVEVIO.Robotics.Taf.Base.ITafValidate")
                                                 {
                                                     object obj = assem.CreateInstance(t.FullName);
-                                                    controInfo.ShowInCPListView = ((Taf.ITafValidate)obj).ShowInCPListView();
+                                                    controlInfo.ShowInCPListView = ((Taf.ITafValidate)obj).ShowInCPListView();
                                                 }
                                             }
-                                            infos.Add(controInfo);
+                                            infos.Add(controlInfo);
                                         }
                                     }
                                 }
@@ -880,7 +880,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 			string retVal = string.Empty;
 			try
 			{
-                System.Resources.ResourceManager ResouceManager = ((DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime.ITafComponentManager)this).ResourceManager;
+                System.Resources.ResourceManager resourceManager = ((DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime.ITafComponentManager)this).ResourceManager;
                 
 				// A null ResourceAssembly means the text comes only from the shared resource
 				// manager. An empty string is not null, so it still goes to an assembly load.
@@ -890,7 +890,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 					try
 					{
 						tpsResourceManager =
-							((Taf.ITpsResourceManager)ResouceManager).CreateTpsResourceManager(
+							((Taf.ITpsResourceManager)resourceManager).CreateTpsResourceManager(
 							ResourceBaseName,
 							Taf.TafAssembly.Load(ResourceAssembly));
 						retVal = tpsResourceManager.GetString(textId);
@@ -912,13 +912,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 						// asked instead, so its result can be null.
 						if(retVal == textId)
 						{
-							retVal = ResouceManager.GetString(textId);
+							retVal = resourceManager.GetString(textId);
 						}
 					}
 				}
 				else
 				{
-					retVal = ResouceManager.GetString(textId);
+					retVal = resourceManager.GetString(textId);
 				}
 			}
 			catch(SystemException exp)
