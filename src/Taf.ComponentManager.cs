@@ -715,13 +715,12 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 						}
 						catch(Exception exp)
 						{
-							string tmpStr = fileInfo.Name;
 							// The name with ".gtpu.dll" is banned along with the failing library.
 							// For example, "TpsViewFoo.dll" also bans "TpsViewFoo.gtpu.dll". A
 							// name without a dot makes LastIndexOf return -1, so Substring throws
 							// inside this catch block.
-							string gTPUFileName = tmpStr.Substring(0,tmpStr.LastIndexOf('.')) + ".gtpu.dll";
-							Dcl.BannedViews.Add(tmpStr);
+							string gTPUFileName = fileInfo.Name.Substring(0,fileInfo.Name.LastIndexOf('.')) + ".gtpu.dll";
+							Dcl.BannedViews.Add(fileInfo.Name);
 							Dcl.BannedViews.Add(gTPUFileName);
 							Dcl.FPLogMsg log = new Dcl.FPLogMsg();
 							log.TitleResource ="STBEVT_TXT_STARTPRBLM";//"Startup Problem!";
@@ -838,7 +837,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 												
 												//have to set again to take care of subsequent calls to GetString(..) after this initial
 												//call (which occurs in this function).
-                                                ((DRAVEVIO.Robotics.Taf.Base.ITpsResourceManager)resourceManager).SetOptionSearchPaths(_arrList);
+                                                ((Taf.ITpsResourceManager)resourceManager).SetOptionSearchPaths(_arrList);
 												if (attStartPanelInfo.ImagePath != string.Empty)
 												{
 													// The same trimming as for control panels applies
@@ -880,13 +879,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 			string retVal = string.Empty;
 			try
 			{
-                System.Resources.ResourceManager resourceManager = ((DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime.ITafComponentManager)this).ResourceManager;
+                ResourceManager resourceManager = ((ITafComponentManager)this).ResourceManager;
                 
 				// A null ResourceAssembly means the text comes only from the shared resource
 				// manager. An empty string is not null, so it still goes to an assembly load.
 				if (null != ResourceAssembly)
 				{
-					System.Resources.ResourceManager tpsResourceManager = null;
+					ResourceManager tpsResourceManager = null;
 					try
 					{
 						tpsResourceManager =
