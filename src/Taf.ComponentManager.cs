@@ -26,7 +26,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 		private Font        _taskBarFont=null;
 		private Font        _messageFont=null;
 		private string      _tempDir=string.Empty;
-		private ArrayList   _arrList;
+		private ArrayList   _optionSearchPaths;
 		private PlatformID _platformID;
 
 		/// <summary>
@@ -51,9 +51,9 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 			{
 				// The list is kept for later use. StartPanelInfos merges it in, and
 				// GetStartPanelInfos hands it back to the resource manager after each lookup.
-				_arrList =  arrList;
+				_optionSearchPaths =  arrList;
 				Taf.ITpsResourceManager tpsRM = (Taf.ITpsResourceManager)((ITafComponentManager)this).ResourceManager;
-				tpsRM.SetOptionSearchPaths(_arrList);
+				tpsRM.SetOptionSearchPaths(_optionSearchPaths);
 			}
 			catch(Exception exp)
 			{
@@ -672,9 +672,9 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				ArrayList fileInfoArrayList = new ArrayList();
 				// Option search paths are merged in only off Windows CE. Option entries come
 				// first, ahead of the TpsView libraries found in the root folder.
-				if(_platformID != PlatformID.WinCE && null != _arrList)
+				if(_platformID != PlatformID.WinCE && null != _optionSearchPaths)
 				{
-					fileInfoArrayList.AddRange(_arrList);
+					fileInfoArrayList.AddRange(_optionSearchPaths);
 				}
 
 				DirectoryInfo dirRoot = new DirectoryInfo(strRoot);
@@ -751,8 +751,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				finally
 				{
 					// The list is cleared even when building the entries fails. Clearing never
-					// touches the caller's _arrList, because its items were copied in with
-					// AddRange.
+					// touches _optionSearchPaths, because its items were copied in with AddRange.
 					fileInfoArrayList.Clear();
 				}
 				return infos;
@@ -837,7 +836,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 												
 												//have to set again to take care of subsequent calls to GetString(..) after this initial
 												//call (which occurs in this function).
-                                                ((Taf.ITpsResourceManager)resourceManager).SetOptionSearchPaths(_arrList);
+                                                ((Taf.ITpsResourceManager)resourceManager).SetOptionSearchPaths(_optionSearchPaths);
 												if (attStartPanelInfo.ImagePath != string.Empty)
 												{
 													// The same trimming as for control panels applies
@@ -985,12 +984,12 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				Type type=null;
 				if(null != assem)
 				{
-					//2. Get the type specified by the typeFullName.
+					//Get the type specified by the ControlType.
 					type = assem.GetType(tacInfo.ControlType);
 				}
 				if(null != type)
 				{
-					//3. Create an instance of the type using its parameterless constructor.
+					//Create an instance of the type using its parameterless constructor.
 					retVal = assem.CreateInstance(type.FullName);
 				}
 			}		
